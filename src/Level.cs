@@ -42,3 +42,18 @@ public class HelpItem
 		is_completed = is_help_item_completed == 1;
 	}
 }
+
+
+[System.Serializable]
+public class Level
+{
+	public int id;
+
+	/// <summary>
+	/// The level's best points, kept in the secure prefs.
+	/// </summary>
+	public int GetCurrentPoints()
+	{
+		return Main.GET_SecurePlayersPrefs ("lvl_points_" + id.ToString ());
+	}
+}

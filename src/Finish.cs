@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Finish : MonoBehaviour
+{
+	public FinishType type;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TabItem : MonoBehaviour
+{
+	public int id;
+}
