@@ -76,7 +76,7 @@ public class MenuScene
 		map.map_mesh.mesh = new Mesh { vertices = new[] { new Vector3(-20, -12), new Vector3(20, -12), new Vector3(-20, 12), new Vector3(20, 12) } };
 		BoxCollider car = Add<BoxCollider>("car_on_map", map.transform);
 		car.gameObject.layer = car_layer;
-		car.transform.localPosition = new Vector3(10, 8, -1);
+		car.transform.localPosition = new Vector3(6, 3, -1);
 		car.size = new Vector3(2, 2, 1);
 
 		BuildRatingWindow();

@@ -42,13 +42,11 @@ public class GameServer
 	/// <summary>Answers requests until Stop.</summary>
 	public void Serve()
 	{
-		while (true)
+		try
 		{
-			HttpListenerContext context;
-			try { context = listener.GetContext(); }
-			catch (Exception) when (!listener.IsListening) { return; }
-			Answer(context);
+			while (true) Answer(listener.GetContext());
 		}
+		catch (HttpListenerException) { }
 	}
 
 	public void Stop() => listener.Stop();
