@@ -90,14 +90,15 @@ public class MainTests
 		main.zombie_fat_normal_texture = new Texture2D(8, 8);
 		main.zombie_dead_moroz_texture = new Texture2D(8, 8);
 		main.zombie_fat_material = new Material();
-		typeof(Main).GetField("is_winter", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(main, true);
+		var is_winter = typeof(Main).GetField("is_winter", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		is_winter.SetValue(main, true);
 		foreach (int id in new[] { 4, 8, 5, 4 })
 		{
 			Main.current_level = new Level { id = id };
 			main.CheckDeadMoroz();
 			Assert.Same(id == 5 ? main.zombie_fat_normal_texture : main.zombie_dead_moroz_texture, main.zombie_fat_material.mainTexture);
 		}
-		typeof(Main).GetField("is_winter", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(main, false);
+		is_winter.SetValue(main, false);
 		main.CheckDeadMoroz();
 		Assert.Same(main.zombie_fat_normal_texture, main.zombie_fat_material.mainTexture);
 	}

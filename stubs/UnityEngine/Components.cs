@@ -106,8 +106,7 @@ namespace UnityEngine
 			{
 				TextMesh text = GetComponent<TextMesh>();
 				int chars = text == null ? 0 : text.text.Split('\n').Max(line => line.Length);
-				Vector3 scale = transform.lossyScale;
-				return new Bounds(transform.position, new Vector3(chars * 0.1f * scale.x, text == null ? 0 : 0.1f * scale.y, 0));
+				return new Bounds(transform.position, new Vector3(chars * 0.1f * transform.lossyScale.x, 0, 0));
 			}
 		}
 	}

@@ -25,8 +25,7 @@ namespace UnityEngine
 			Time.deltaTime = deltaTime * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Time.realtimeSinceStartup += deltaTime;
-			List<Behaviour> live = Live();
-			foreach (Behaviour b in live.Where(b => !b.started))
+			foreach (Behaviour b in Live().Where(b => !b.started))
 			{
 				b.started = true;
 				b.Call("Start");
