@@ -57,20 +57,21 @@ public class GameServer
 			.Split('&', StringSplitOptions.RemoveEmptyEntries).Select(pair => pair.Split('='))
 			.ToDictionary(pair => WebUtility.UrlDecode(pair[0]), pair => WebUtility.UrlDecode(pair.Length > 1 ? pair[1] : ""));
 		int Field(string name) => form.TryGetValue(name, out string v) && int.TryParse(v, out int i) ? i : 0;
+		int id = Field("id"), country = Field("country"), segment = Field("segment");
 		string answer;
 		form.TryGetValue("mode", out string mode);
 		if (mode == "SAVE_RESULTS")
 		{
-			Player p = players.Find(x => x.id == Field("id") && x.id != 0);
+			Player p = players.Find(x => x.id == id && id != 0);
 			if (p == null) players.Add(p = new Player { id = players.Select(x => x.id).DefaultIfEmpty(0).Max() + 1 });
 			p.name = form.GetValueOrDefault("name", "");
-			p.country = Field("country");
+			p.country = country;
 			p.points = Field("points");
 			answer = p.id.ToString();
 		}
 		else if (mode == "LOAD_RATING")
 		{
-			answer = string.Join("\n", players.Where(x => Field("segment") == 0 || x.country == Field("country"))
+			answer = string.Join("\n", players.Where(x => segment == 0 || x.country == country)
 				.OrderByDescending(x => x.points).Select((x, i) => $"{i + 1}\t{x.id}\t{x.name}\t{x.country}\t{x.points}"));
 		}
 		else
