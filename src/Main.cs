@@ -346,7 +346,7 @@ public class Main : MonoBehaviour
 		{
 			i += step * Time.deltaTime;
 			_audio.volume = Mathf.Lerp(start, end, i);
-			yield return new WaitForSeconds(step * Time.deltaTime);
+			yield return new WaitForSeconds(timer > 0 ? step * Time.deltaTime : 0);
 		}
 		if (fadeType == Fade.Out)
 		{

@@ -163,7 +163,7 @@ public class MyNetworkCarController : NetworkBehaviour
             InterpolateRotation();
         }
 
-        if (isLocalPlayer && (Input.GetKeyDown(KeyCode.Space) || Input.touchCount >= 2))//test
+        if (Debug.isDebugBuild && isLocalPlayer && (Input.GetKeyDown(KeyCode.Space) || Input.touchCount >= 2))//test
         {
             Debug.Log("Test. isServer: " + isServer);
             if (isServer)
@@ -249,7 +249,7 @@ public class MyNetworkCarController : NetworkBehaviour
     {
         if (!isServer)
         {
-            Debug.Log("Server car finished: " + race_time + ". (isLocalPlayer: " + isLocalPlayer +")");
+            Debug.Log("Server car finished: " + _race_time + ". (isLocalPlayer: " + isLocalPlayer +")");
 
             is_finished = true;
             race_time = _race_time;
@@ -261,7 +261,7 @@ public class MyNetworkCarController : NetworkBehaviour
     [Command(channel = 0)]
     void CmdFinishOnClient(int _race_time, short _distance, short _points)
     {
-        Debug.Log("Client car finished: " + race_time + ". (isLocalPlayer: " + isLocalPlayer + ")");
+        Debug.Log("Client car finished: " + _race_time + ". (isLocalPlayer: " + isLocalPlayer + ")");
         is_finished = true;
         race_time = _race_time;
         points = _points;

@@ -15,6 +15,10 @@ public class RaceTests
 		other.isServer = true;
 		Host.Frame(0.02f);
 		Assert.Equal(2, MyNetworkCarController.all_players.Count);
+		Input.touches = new Touch[2];
+		Host.Frame(0.02f);
+		Assert.Equal(0f, CarController.multiplayer_start_time);
+		Input.touches = new Touch[0];
 
 		other.gameObject.SendMessage("CmdDoLevelCount", (short)5);
 		Assert.Contains(Main.current_level.id, new[] { 1, 2 });
