@@ -120,12 +120,12 @@ public class Main : MonoBehaviour
 	}
 
 	public static void UpdateAspectRatio() {
-        aspect_ratio = (float)Screen.width / (float)Screen.height;
+        aspect_ratio = (float)Screen.width / Screen.height;
 	}
 
-    public static Vector2 FixTouchDelta(Touch aT)
+    public static Vector2 FixTouchDelta(Touch touch)
     {
-        return aT.deltaPosition;
+        return touch.deltaPosition;
     }
 
 	/// <summary>
@@ -158,30 +158,29 @@ public class Main : MonoBehaviour
 	/// than 20 chars falls back to SystemInfo.deviceUniqueIdentifier.
 	/// </summary>
 	public static string GetGoogleAdvertisingID() {
-		string googleAdvx1 = string.Empty;
+		string advertising_id = string.Empty;
 		try
 		{
-			AndroidJavaClass xtreme_player_unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject x_activity = xtreme_player_unity.GetStatic<AndroidJavaObject>("currentActivity");
-			AndroidJavaClass xtreme_player_googleplayservices = new AndroidJavaClass("com.google.android.gms.ads.identifier.AdvertisingIdClient");
-			AndroidJavaObject p_declare_android_manifest_info = xtreme_player_googleplayservices.CallStatic<AndroidJavaObject>("getAdvertisingIdInfo",x_activity);
-			googleAdvx1 = p_declare_android_manifest_info.Call<string>("getId").ToString();
-			DebugLog ("advertisingID: " + googleAdvx1);
+			AndroidJavaClass unity_player = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+			AndroidJavaObject current_activity = unity_player.GetStatic<AndroidJavaObject>("currentActivity");
+			AndroidJavaClass advertising_id_client = new AndroidJavaClass("com.google.android.gms.ads.identifier.AdvertisingIdClient");
+			AndroidJavaObject advertising_id_info = advertising_id_client.CallStatic<AndroidJavaObject>("getAdvertisingIdInfo",current_activity);
+			advertising_id = advertising_id_info.Call<string>("getId").ToString();
+			DebugLog ("advertisingID: " + advertising_id);
 		}
 		catch (Exception e)
 		{
 		    Debug.LogError("GetGoogleAdvertisingID FAILED: " + e.Message);
 		}
-		if (googleAdvx1 == string.Empty || googleAdvx1.Length < 20)
+		if (advertising_id == string.Empty || advertising_id.Length < 20)
 		{
-			googleAdvx1 = SystemInfo.deviceUniqueIdentifier;
+			advertising_id = SystemInfo.deviceUniqueIdentifier;
 		}
-		return googleAdvx1;
+		return advertising_id;
 	}
 
 	public static string GetDeviceUniqueID() {
-		string googleAdvx1 = SystemInfo.deviceUniqueIdentifier;
-		return googleAdvx1;
+		return SystemInfo.deviceUniqueIdentifier;
 	}
 
 	public static void LoadLevel(string new_lvl_name, bool is_delay = false)
@@ -282,20 +281,20 @@ public class Main : MonoBehaviour
 	/// </summary>
 	public static int SetText(TextMesh textMesh, String text, float max_size) {
 		int lines = 1;
-		string temp_2 = string.Empty;
+		string previous_text = string.Empty;
 		textMesh.text = string.Empty;
-		Renderer renderer_2 = textMesh.GetComponent<Renderer>();
+		Renderer text_renderer = textMesh.GetComponent<Renderer>();
 		
-		string[] split_array = text.Split(' ');
-		for (int i = 0; i < split_array.Length; i++)
+		string[] words = text.Split(' ');
+		for (int i = 0; i < words.Length; i++)
 		{
-			textMesh.text += split_array[i] + " ";
-			if (renderer_2.bounds.size.x > max_size)
+			textMesh.text += words[i] + " ";
+			if (text_renderer.bounds.size.x > max_size)
 			{
-				textMesh.text = temp_2.TrimEnd() + Environment.NewLine + split_array[i] + " ";
+				textMesh.text = previous_text.TrimEnd() + Environment.NewLine + words[i] + " ";
 				lines++;
 			}
-			temp_2 = textMesh.text;
+			previous_text = textMesh.text;
 		}
 		return lines;
 	}
@@ -303,8 +302,7 @@ public class Main : MonoBehaviour
 	public static string ColorToHex(Color32 color)
 	{ 
 		// Alpha is dropped: (255, 128, 0, any) gives "FF8000".
-		string hex = color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2"); 
-		return hex; 
+		return color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2"); 
 	} 
 
 	/// <summary>
