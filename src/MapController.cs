@@ -49,13 +49,13 @@ public class MapController : MonoBehaviour
 	/// </summary>
 	public static void GetCameraBorder()
 	{
-		var test_camera_map = Menu.I.cam_menu;
-		Ray bounds_top_left_0 = test_camera_map.ViewportPointToRay(new Vector2(0, 1));
-		Ray bounds_bottom_right_0 = test_camera_map.ViewportPointToRay(new Vector2(1, 0));
-		cam_min_x = bounds_top_left_0.origin.x;
-		cam_max_y = bounds_top_left_0.origin.y;
-		cam_max_x = bounds_bottom_right_0.origin.x;
-		cam_min_y = bounds_bottom_right_0.origin.y;
+		var cam = Menu.I.cam_menu;
+		Ray top_left = cam.ViewportPointToRay(new Vector2(0, 1));
+		Ray bottom_right = cam.ViewportPointToRay(new Vector2(1, 0));
+		cam_min_x = top_left.origin.x;
+		cam_max_y = top_left.origin.y;
+		cam_max_x = bottom_right.origin.x;
+		cam_min_y = bottom_right.origin.y;
 	}
 
     public Transform map_trans;
