@@ -188,22 +188,20 @@ public class RatingController : MonoBehaviour {
                 color_end = "</color>\n";
             }
 
-            string c_name = BridgePHP.GetCountryNameFromID(current_rating[r_i].country_id);
-            string c_r = current_rating[r_i].name;
-            int c_pnt = current_rating[r_i].points;
+            string country_name = BridgePHP.GetCountryNameFromID(current_rating[r_i].country_id);
 
 
             //show flag
-            if (BridgePHP.I != null && c_name != string.Empty) {
-                GameObject f_go = (GameObject)Instantiate(flag_prefab, flag_container.TransformPoint(flag_prefab.transform.position - Vector3.up * ((cell_count - 1) * 0.405f)), flag_prefab.transform.rotation);
-                f_go.GetComponent<Renderer>().material.mainTexture = BridgePHP.I.GetCountryTextureFromID(current_rating[r_i].country_id);
+            if (BridgePHP.I != null && country_name != string.Empty) {
+                GameObject flag_go = Instantiate(flag_prefab, flag_container.TransformPoint(flag_prefab.transform.position - Vector3.up * ((cell_count - 1) * 0.405f)), flag_prefab.transform.rotation);
+                flag_go.GetComponent<Renderer>().material.mainTexture = BridgePHP.I.GetCountryTextureFromID(current_rating[r_i].country_id);
 
-                f_go.transform.SetParent(flag_container);
+                flag_go.transform.SetParent(flag_container);
             }
             
             r_pos.text += color_start + current_rating[r_i].pos + color_end;
-            r_name.text += color_start + c_r + color_end;
-            r_points.text += color_start + c_pnt + color_end;
+            r_name.text += color_start + current_rating[r_i].name + color_end;
+            r_points.text += color_start + current_rating[r_i].points + color_end;
 
             if (cell_count > (visible_count - 1))
                 break;
@@ -217,7 +215,7 @@ public class RatingController : MonoBehaviour {
                     scroll_point.gameObject.SetActive(true);
 
                 Vector3 new_pos = scroll_point.localPosition;
-                new_pos.y = Mathf.Lerp(scroll_top_pos, scroll_bottom_pos, ((float)rating_scroll)/((float)rating_length - visible_count));
+                new_pos.y = Mathf.Lerp(scroll_top_pos, scroll_bottom_pos, rating_scroll/((float)rating_length - visible_count));
                 scroll_point.localPosition = new_pos;
             } else {
                 if (scroll_point.gameObject.activeSelf)
@@ -245,7 +243,7 @@ public class RatingController : MonoBehaviour {
             if (!Main.isTouch) {
                 //rating scroll
                 if (Input.GetMouseButton(0)) {
-                    if (Physics.Raycast(Menu.I.cam_menu.ScreenPointToRay(Input.mousePosition), 40f, (int)Menu.I.raycastLayers)) {
+                    if (Physics.Raycast(Menu.I.cam_menu.ScreenPointToRay(Input.mousePosition), 40f, Menu.I.raycastLayers)) {
                         deltaY = 2f * Input.GetAxis ("Mouse Y") * Main.screen_mouse_mult * scroll_mult_count;
                         rating_scroll += deltaY;
 
@@ -284,7 +282,7 @@ public class RatingController : MonoBehaviour {
         if (touch.phase != TouchPhase.Moved)
             return;
 
-        if (!Physics.Raycast(Menu.I.cam_menu.ScreenPointToRay(touch.position), 40f, (int)Menu.I.raycastLayers))
+        if (!Physics.Raycast(Menu.I.cam_menu.ScreenPointToRay(touch.position), 40f, Menu.I.raycastLayers))
             return;
 
         //If we get here then a swipe has started on the gameboard  
