@@ -36,7 +36,7 @@ public class MyNetworkCarController : NetworkBehaviour
     public short points;
 
     //client-to-server:
-    [Command(channel = 1)]
+    [Command(channel = Channels.DefaultUnreliable)]
     void CmdSendPosition(float posY, float posZ)
     {
         _posY = posY;
@@ -44,7 +44,7 @@ public class MyNetworkCarController : NetworkBehaviour
     }
 
     //client-to-server:
-    [Command(channel = 1)]
+    [Command(channel = Channels.DefaultUnreliable)]
     void CmdSendRotation(short angX)
     {
         _angX = angX;
@@ -58,14 +58,13 @@ public class MyNetworkCarController : NetworkBehaviour
     // Return whether relevant player data has changed an update is needed
     private bool IsRotationChanged()
     {
-        float X = Mathf.Abs(Mathf.DeltaAngle(trans.localEulerAngles.x, _angX));
-        return X > _rotThreshold;
+        return Mathf.Abs(Mathf.DeltaAngle(trans.localEulerAngles.x, _angX)) > _rotThreshold;
     }
 
     // Wrapper called by network engine to read the channel
     public override int GetNetworkChannel()
     {
-        return 1;
+        return Channels.DefaultUnreliable;
     }
 
     // Wrapper called by network engine to read send rate
@@ -197,7 +196,7 @@ public class MyNetworkCarController : NetworkBehaviour
     }
 
 
-    [Command(channel = 0)]//надежный метод передачи
+    [Command(channel = Channels.DefaultReliable)]//надежный метод передачи
     void CmdDoLevelCount(short client_available_lvls)
     {
         Debug.Log("CmdDoLevelCount: " + client_available_lvls);
@@ -208,21 +207,21 @@ public class MyNetworkCarController : NetworkBehaviour
         RpcLoadLevel(selected_lvl);
     }
 
-    [ClientRpc(channel = 0)]
+    [ClientRpc(channel = Channels.DefaultReliable)]
     void RpcLoadLevel(short selected_lvl)
     {
         Debug.Log("RpcLoadLevel: " + selected_lvl);
         Menu.I.StartRaceGo(selected_lvl);
     }
 
-    [Command(channel = 0)]
+    [Command(channel = Channels.DefaultReliable)]
     void CmdSceneLoaded()//server's logic
     {
         Debug.Log("Client Scene loaded");
         is_client_scene_loaded = true;
     }
 
-    [ClientRpc(channel = 0)]
+    [ClientRpc(channel = Channels.DefaultReliable)]
     void RpcStartRace()
     {
         CarController.multiplayer_start_time = Time.time + 4;
@@ -230,21 +229,21 @@ public class MyNetworkCarController : NetworkBehaviour
         {
             CarController.multiplayer_start_time -= 0.01f;
         }
-        foreach (MyNetworkCarController go in all_players)
+        foreach (MyNetworkCarController player in all_players)
         {
-            if (go != null)
+            if (player != null)
             {
-                if (!go.isLocalPlayer)
+                if (!player.isLocalPlayer)
                 {
-                    GameObject cr = (GameObject)Instantiate(Main.instance_car, Main.instance_car.transform.position - Vector3.forward * 10, Main.instance_car.transform.rotation);
-                    go.SetCarTrans(cr.transform);
+                    GameObject car_go = Instantiate(Main.instance_car, Main.instance_car.transform.position - Vector3.forward * 10, Main.instance_car.transform.rotation);
+                    player.SetCarTrans(car_go.transform);
                 }
             }
         }
     }
 
     //server-to-client:
-    [ClientRpc(channel = 0)]
+    [ClientRpc(channel = Channels.DefaultReliable)]
     void RpcFinishOnServer(int _race_time, short _distance, short _points)
     {
         if (!isServer)
@@ -258,7 +257,7 @@ public class MyNetworkCarController : NetworkBehaviour
     }
 
     //client-to-server:
-    [Command(channel = 0)]
+    [Command(channel = Channels.DefaultReliable)]
     void CmdFinishOnClient(int _race_time, short _distance, short _points)
     {
         Debug.Log("Client car finished: " + _race_time + ". (isLocalPlayer: " + isLocalPlayer + ")");
@@ -330,13 +329,13 @@ public class MyNetworkCarController : NetworkBehaviour
         if (player_name.Length > 10)
         {
             Menu.I.multiplayer_results_name.text = player_name;
-            Renderer r = Menu.I.multiplayer_results_name.GetComponent<Renderer>();
-            float wdtch = 3f;
+            Renderer name_renderer = Menu.I.multiplayer_results_name.GetComponent<Renderer>();
+            float max_width = 3f;
             Menu.I.multiplayer_results_name.text = player_name.Substring(0, 10);
             for (int i = 10; i < player_name.Length; i++)
             {
                 Menu.I.multiplayer_results_name.text += player_name[i];
-                if (r.bounds.size.x > wdtch)
+                if (name_renderer.bounds.size.x > max_width)
                 {
                     break;
                 }

@@ -19,6 +19,12 @@ namespace UnityEngine.Networking
 		public virtual float GetNetworkSendInterval() => 0.1f;
 	}
 
+	public class Channels
+	{
+		public const int DefaultReliable = 0;
+		public const int DefaultUnreliable = 1;
+	}
+
 	[AttributeUsage(AttributeTargets.Field)]
 	public class SyncVarAttribute : Attribute { }
 
