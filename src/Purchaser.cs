@@ -177,8 +177,8 @@ public class Purchaser: MonoBehaviour, IStoreListener {
                     //is price contains '$','€','£','¥' then not modify
                     string[] symbols = new string[] {"$","€","£","¥"};
                     bool is_found = false;
-                    foreach(string str_c in symbols) {
-                        if (product.metadata.localizedPriceString.Contains(str_c)) {
+                    foreach(string symbol in symbols) {
+                        if (product.metadata.localizedPriceString.Contains(symbol)) {
                             is_found = true;
                             break;
                         }
@@ -212,25 +212,25 @@ public class Purchaser: MonoBehaviour, IStoreListener {
         Main.DebugLog("Receipt: " + args.purchasedProduct.receipt);
 
         // The product identifier
-        string lbl_a = string.Empty, lbl_l = string.Empty;
+        string receipt = string.Empty, signature = string.Empty;
 
         if (id.Contains(donate_pack_1)) {
             Menu.I.AddCoins(1000, "Purchase", donate_pack_1);
                 
             Main.AnalyticsBusinessEvent(args.purchasedProduct.metadata.isoCurrencyCode, args.purchasedProduct.metadata.localizedPrice
-                , donate_pack_1, lbl_a, lbl_l);
+                , donate_pack_1, receipt, signature);
 				
             Main.DebugLog(string.Format("ProcessPurchase: SUCCESS. Product: '{0}'", id));
         } else if (id.Contains(donate_pack_5)) {
             Menu.I.AddCoins(5000, "Purchase", donate_pack_5);
 			
             Main.AnalyticsBusinessEvent(args.purchasedProduct.metadata.isoCurrencyCode, args.purchasedProduct.metadata.localizedPrice
-                , donate_pack_5, lbl_a, lbl_l);
+                , donate_pack_5, receipt, signature);
 				
 			Main.DebugLog(string.Format("ProcessPurchase: SUCCESS. Product: '{0}'", id));
         } else if (id.Contains(donate_pack_2)) {
 			Main.AnalyticsBusinessEvent(args.purchasedProduct.metadata.isoCurrencyCode, args.purchasedProduct.metadata.localizedPrice, donate_pack_2
-                , lbl_a, lbl_l);
+                , receipt, signature);
 
 			Main.SET_SecurePlayersPrefs ("d2", 1);
 			Main.DebugLog("ProcessPurchase: SUCCESS. Product: Remove Ads");
@@ -238,7 +238,7 @@ public class Purchaser: MonoBehaviour, IStoreListener {
 			Menu.I.CheckDonateItems();
         } else if (id.Contains(donate_pack_3)) {
 			Main.AnalyticsBusinessEvent(args.purchasedProduct.metadata.isoCurrencyCode, args.purchasedProduct.metadata.localizedPrice, donate_pack_3
-                , lbl_a, lbl_l);
+                , receipt, signature);
 
 			Main.SET_SecurePlayersPrefs ("d3", 1);
 			Main.DebugLog("ProcessPurchase: SUCCESS. Product: Coins Doubler + Remove Ads");
@@ -246,7 +246,7 @@ public class Purchaser: MonoBehaviour, IStoreListener {
 			Menu.I.CheckDonateItems();
         } else if (id.Contains(donate_pack_4)) {
 			Main.AnalyticsBusinessEvent(args.purchasedProduct.metadata.isoCurrencyCode, args.purchasedProduct.metadata.localizedPrice, donate_pack_4
-                , lbl_a, lbl_l);
+                , receipt, signature);
 
 			Main.SET_SecurePlayersPrefs ("d4", 1);
 			Main.DebugLog("ProcessPurchase: SUCCESS. Product: Remove Fuel + Coins Doubler + Remove Ads");
