@@ -41,7 +41,7 @@ public class MyNotifications : MonoBehaviour {
     }
 
     public static void CheckActive() {
-        bool is_need_recreate_rnl_lvl_push = false;
+        bool is_need_recreate_rnd_lvl_push = false;
         foreach (KeyValuePair<string, MyNotif> kvp in active_notifications) {
             TimeSpan diff = kvp.Value.date_time - DateTime.Now;
             if (kvp.Value.is_active && diff.TotalSeconds < 15) {
@@ -50,13 +50,13 @@ public class MyNotifications : MonoBehaviour {
 
 
                 if (kvp.Value.android_id == 4 && temp_rnd_lvl_notifications != null) {
-                    is_need_recreate_rnl_lvl_push = true;
+                    is_need_recreate_rnd_lvl_push = true;
                 }
             }
         }
 
-        if (is_need_recreate_rnl_lvl_push) {
-            Main.DebugLog("is_need_recreate_rnl_lvl_push");
+        if (is_need_recreate_rnd_lvl_push) {
+            Main.DebugLog("is_need_recreate_rnd_lvl_push");
             if (temp_rnd_lvl_notifications.date_time > DateTime.Now) {
                 if ((temp_rnd_lvl_notifications.date_time - DateTime.Now).TotalMinutes >= 1) {
                     PushLocalStart(temp_rnd_lvl_notifications.date_time, Translate.I.DoTranslate("RANDOM_LVL_RESPAWN"), "l_rnd", 4);
