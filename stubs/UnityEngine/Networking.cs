@@ -15,7 +15,7 @@ namespace UnityEngine.Networking
 		/// <summary>No connection exists without a transport.</summary>
 		public NetworkConnection connectionToClient => null;
 		public NetworkConnection connectionToServer => null;
-		public virtual int GetNetworkChannel() => 0;
+		public virtual int GetNetworkChannel() => Channels.DefaultReliable;
 		public virtual float GetNetworkSendInterval() => 0.1f;
 	}
 
